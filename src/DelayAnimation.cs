@@ -1,0 +1,34 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Animation))]
+public class DelayAnimation : MonoBehaviour 
+{
+    public bool useDelay;
+    public bool useStartNormalizedTime;
+    public float delay;
+    public float startNormalizedTime;
+
+    Animation _anim;
+    float _currentTime;
+
+    void Awake()
+    {
+        _anim = GetComponentInChildren<Animation>();
+
+        if (useStartNormalizedTime == true)
+        {
+            // Uses the default clip, which must be assigned.
+            _anim[_anim.clip.name].normalizedTime = startNormalizedTime;
+        }
+    }
+
+    void Update()
+    {
+        // Delay is measured from time 0 since _currentTime keeps its default, and the check
+        // repeats every frame after it.
+        if (useDelay == true && Time.time - _currentTime > delay)
+        {
+            _anim.Play();
+        }
+    }
+}
