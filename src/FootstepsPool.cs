@@ -6,7 +6,8 @@ public enum E_FOOTSTEP_SOUND
 {
 	GROUND,
 	SAND_WALK,
-	METAL_STAIRS
+	METAL_STAIRS,
+	SAND_RUN
 }
 
 public class FootstepsPool : MonoBehaviour

@@ -1,0 +1,55 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a clean engine for each test, and small helpers that build scenes the way a
+/// level holds them. Frames last 1/64 s, which adds up exactly in floating point.
+/// </summary>
+public abstract class Host
+{
+    protected const float Frame = 1f / 64;
+
+    protected Host() { Engine.Reset(); }
+
+    protected static GameObject Obj(string name, GameObject parent = null, params Type[] components)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        foreach (var type in components) go.AddComponent(type);
+        return go;
+    }
+
+    protected static T Add<T>(string name, GameObject parent = null) where T : Component
+    {
+        return Obj(name, parent).AddComponent<T>();
+    }
+
+    protected static void Run(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / Frame); i > 0; i--) Engine.Step(Frame);
+    }
+
+    protected static Animation Clips(GameObject go, float length, params string[] names)
+    {
+        var animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+        foreach (var name in names) animation.AddClip(new AnimationClip { name = name, length = length }, name);
+        return animation;
+    }
+
+    protected static bool Playing(Animator animator, string state)
+    {
+        return animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+    }
+
+    protected static Camera MainCamera(float size = 5f)
+    {
+        var camera = Add<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        camera.orthographicSize = size;
+        camera.transform.position = new Vector3(0, 0, -10);
+        return camera;
+    }
+}
