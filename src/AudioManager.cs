@@ -206,6 +206,8 @@ public class AudioManager : MonoBehaviour
                 if (!_fadingInClips.Contains(_bufferedAudio[sound]))
                 {
                     _fadingInClips.Add(_bufferedAudio[sound]);
+                    _fadingInCurrentTime.Add(0f);
+                    _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
                 }
             }
             else
@@ -256,7 +258,8 @@ public class AudioManager : MonoBehaviour
         }
         if (!_bufferedAudio.ContainsKey(sound))
         {
-            AddNewAudio(sound, loop, fadeIn);
+            // The fade-in below adds this source with fadeTime.
+            AddNewAudio(sound, loop, false);
         }
 
         _currentMusic = _bufferedAudio[sound];
@@ -296,8 +299,9 @@ public class AudioManager : MonoBehaviour
         if (fadeIn)
         {
             audio.volume = 0f;
-            // Fade-ins started here add no times, unlike PlayMusic.
             _fadingInClips.Add(audio);
+            _fadingInCurrentTime.Add(0f);
+            _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
         }
         else
         {
