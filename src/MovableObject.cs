@@ -65,7 +65,7 @@ public class MovableObject : MonoBehaviour
 	{
 		DisableArrows();
 		iTween.MoveBy(gameObject, iTween.Hash("y", -_OBJECT_MOVEMENT_DISTANCE, "time", _OBJECT_MOVEMENT_DURATION, "onComplete", "EnableArrows"));
-		iTween.MoveBy(_player, iTween.Hash("y", _OBJECT_MOVEMENT_DISTANCE, "time", _OBJECT_MOVEMENT_DURATION));	
+		iTween.MoveBy(_player, iTween.Hash("y", -_OBJECT_MOVEMENT_DISTANCE, "time", _OBJECT_MOVEMENT_DURATION));	
 	}
 
 	private void DisableArrows()
