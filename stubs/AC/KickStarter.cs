@@ -59,7 +59,9 @@ namespace AC
         public static event Action<Player> OnSetPlayer;
         public static event Action<Menu, bool> OnMenuTurnOn;
         public static event Action<Menu, bool> OnMenuTurnOff;
+#pragma warning disable CS0414 // raised by AC's menus, which the host does not model
         public static event Action<Menu, MenuElement, int> OnMouseOverMenu;
+#pragma warning restore CS0414
 
         internal static void InventoryAdd(InvItem item, int amount) { OnInventoryAdd?.Invoke(item, amount); }
         internal static void InventorySelect(InvItem item) { OnInventorySelect?.Invoke(item); }
