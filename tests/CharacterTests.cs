@@ -7,34 +7,6 @@ using Xunit;
 
 public class CharacterTests : Host
 {
-    static string Clip(Char c)
-    {
-        var animation = c.GetAnimation();
-        return animation.Cast<AnimationState>().Select(s => s.name).FirstOrDefault(animation.IsPlaying);
-    }
-
-    static Player Lana(bool skipStart = true)
-    {
-        Player lana = null;
-        Engine.Load(() =>
-        {
-            lana = Add<Player>("Lana");
-            lana.customAnimationClass = "CharacterAnimator";
-            lana.spriteChild = Obj("Sprite", lana.gameObject).transform;
-            Clips(lana.spriteChild.gameObject, 1f, "Lana_Idle R", "Lana_Idle L", "Lana_Walk R", "Lana_Run R", "Lana_Hold R", "Lana_Hold L");
-            Clips(lana.spriteChild.gameObject, 1.5f, "Lana_Throw R", "Lana_Fish R", "Lana_Surprise R", "Lana_Victory R");
-            lana.gameObject.AddComponent<SetDirectionScale>();
-            var force = lana.gameObject.AddComponent<ForceAnimation>();
-            force.skipStart = skipStart;
-            force.startAnimName = "Fish";
-            force.startDelay = 0.5f;
-            force.holdObject = Obj("Hold", lana.gameObject).transform;
-            force.holdObject.localPosition = new Vector3(1, 2, 0);
-            lana.gameObject.AddComponent<ThrowAnimation>().forceAnim = force;
-        });
-        return lana;
-    }
-
     [Fact]
     public void ClipsFollowStateAndFacingWithCustomClipsLocked()
     {
