@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AC;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -73,6 +74,16 @@ public abstract class Host
     protected static bool Playing(Animator animator, string state)
     {
         return animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+    }
+
+    protected static WaterManager WaterMeter()
+    {
+        var water = Add<WaterManager>("WaterManager");
+        var canvas = Obj("Canvas", water.gameObject, typeof(Canvas));
+        water.water = Add<Image>("Water", canvas);
+        water.waterText = Add<Text>("WaterText", canvas);
+        water.animator = water.gameObject.AddComponent<Animator>();
+        return water;
     }
 
     protected static Camera MainCamera(float size = 5f)

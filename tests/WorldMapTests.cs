@@ -1,7 +1,6 @@
 using AC;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class WorldMapTests : Host
@@ -36,16 +35,6 @@ public class WorldMapTests : Host
         });
         Engine.Step(Frame);
         return icon;
-    }
-
-    static WaterManager WaterMeter()
-    {
-        var water = Add<WaterManager>("WaterManager");
-        var canvas = Obj("Canvas", water.gameObject, typeof(Canvas));
-        water.water = Add<Image>("Water", canvas);
-        water.waterText = Add<Text>("WaterText", canvas);
-        water.animator = water.gameObject.AddComponent<Animator>();
-        return water;
     }
 
     static void ClickCentre() { Engine.Mouse(400, 300, true); Engine.Step(Frame); }
