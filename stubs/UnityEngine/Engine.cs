@@ -19,7 +19,7 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
         static Collider2D _hover;
         static bool _loading;
-        internal static double time, unscaledTime;
+        internal static double time;
         internal static float deltaTime, unscaledDeltaTime, timeScale = 1f;
         internal static int frame;
         internal static string pendingScene;
@@ -35,7 +35,7 @@ namespace UnityEngine
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); _touching.Clear();
             Scenes.Clear();
             _hover = null; _loading = false; pendingScene = null;
-            time = unscaledTime = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frame = 0;
+            time = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frame = 0;
             activeScene = new SceneManagement.Scene(sceneName);
             SceneManagement.SceneManager.Clear();
             Input.Clear(); Input.mouse = Vector3.zero;
@@ -63,7 +63,7 @@ namespace UnityEngine
         {
             frame++;
             unscaledDeltaTime = dt; deltaTime = dt * timeScale;
-            unscaledTime += dt; time += deltaTime;
+            time += deltaTime;
             if (pendingScene != null) LoadSceneNow();
             foreach (var b in LiveBehaviours())
                 if (!b.started && IsLive(b.gameObject) && b.enabled) { b.started = true; Send(b, "Start"); }
@@ -86,8 +86,7 @@ namespace UnityEngine
 
         internal static Type FindType(string name)
         {
-            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-                .First(t => t.FullName == name || t.Name == name);
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null);
         }
 
         // ----- lifecycle -----
