@@ -29,6 +29,10 @@ public class WorldMapTests : Host
             players.lana = Add<Player>("Lana", players.gameObject);
             players.disguise = Add<Player>("Disguise", players.gameObject);
             players.board = Add<Player>("Board", players.gameObject);
+            var lana = Obj("Lana");
+            lana.transform.position = new Vector3(-6, 0, 0);
+            foreach (AnimationState clip in Clips(lana, 1f, "Lana_Idle R", "Lana_Run R")) clip.clip.isLooping = true;
+            lana.AddComponent<WorldMapCharacterAnimator>();
             icon = Obj("Shipyard", null, typeof(BoxCollider2D)).AddComponent<MapIcon>();
             icon.level = level;
             icon.levelName = "Shipyard";
@@ -53,7 +57,15 @@ public class WorldMapTests : Host
         Assert.False(WorldMapManager.MaxLevelComplete);
         Assert.Equal(1, WorldMapManager.CurrentLevel);
 
-        Run(4f);
+        var character = Object.FindObjectOfType<WorldMapCharacterAnimator>().GetComponent<Animation>();
+        Run(1.5f);
+        Assert.InRange(character.transform.position.x, -3.1f, -2.9f);
+        Assert.True(character.IsPlaying("Lana_Run R"));
+        Run(1.6f);
+        Assert.Equal(Vector3.zero, character.transform.position);
+        Assert.True(character.IsPlaying("Lana_Idle R"));
+
+        Run(1f);
         var players = KickStarter.settingsManager.players;
         Assert.Equal(new[] { "Lana", "Board" }, players.ConvertAll(p => p.playerOb.name));
         Assert.Equal(new[] { 0, 1 }, players.ConvertAll(p => p.ID));
