@@ -104,19 +104,10 @@ namespace AC
         public bool HasContextLook() { return provideLookInteraction && lookButton != null; }
         public Button GetFirstUseButton() { return useButtons.Count > 0 ? useButtons[0] : null; }
 
-        public void RunUseInteraction(int iconID = -1)
-        {
-            var button = useButtons.Find(b => iconID < 0 || b.iconID == iconID);
-            if (button != null) button.interaction.RunFromIndex(0);
-        }
-
-        public void RunExamineInteraction() { if (lookButton != null) lookButton.interaction.RunFromIndex(0); }
-
-        internal void RunInventoryInteraction(int invID)
-        {
-            var button = invButtons.Find(b => b.invID == invID);
-            if (button != null) button.interaction.RunFromIndex(0);
-        }
+        public void RunUseInteraction(int iconID = -1) { Run(useButtons.Find(b => iconID < 0 || b.iconID == iconID)); }
+        public void RunExamineInteraction() { Run(lookButton); }
+        internal void RunInventoryInteraction(int invID) { Run(invButtons.Find(b => b.invID == invID)); }
+        static void Run(Button button) { if (button != null) button.interaction.RunFromIndex(0); }
     }
 
     [RequireComponent(typeof(AudioSource))]

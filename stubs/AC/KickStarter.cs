@@ -130,12 +130,13 @@ namespace AC
 
         public bool IsActiveList { get { return runs.Count > 0; } }
         public bool IsGameplayBlocked() { return runs.Any(r => r.blocking); }
-        public bool IsListRunning(ActionList list) { return runs.Any(r => ReferenceEquals(r.list, list)); }
+        public bool IsListRunning(ActionList list) { return IsRunning(list); }
+        internal bool IsRunning(object list) { return runs.Any(r => ReferenceEquals(r.list, list)); }
     }
 
     public class ActionListAssetManager
     {
-        public bool IsListRunning(ActionListAsset asset) { return KickStarter.actionListManager.runs.Any(r => ReferenceEquals(r.list, asset)); }
+        public bool IsListRunning(ActionListAsset asset) { return KickStarter.actionListManager.IsRunning(asset); }
     }
 
     public class InvItem

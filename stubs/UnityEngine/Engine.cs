@@ -82,7 +82,8 @@ namespace UnityEngine
 
         internal static bool IsLive(GameObject go) { return !_loading && go.inScene && go.activeInHierarchy; }
         internal static IEnumerable<GameObject> Live() { return objects.Where(g => g.inScene && g.activeInHierarchy); }
-        static List<Behaviour> LiveBehaviours() { return Live().SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.awoken).ToList(); }
+        internal static IEnumerable<Component> LiveComponents() { return Live().SelectMany(g => g.components); }
+        static List<Behaviour> LiveBehaviours() { return LiveComponents().OfType<Behaviour>().Where(b => b.awoken).ToList(); }
 
         internal static Type FindType(string name)
         {
@@ -296,7 +297,7 @@ namespace UnityEngine
         // ----- physics messages -----
         static List<Collider2D> Colliders2D()
         {
-            return Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.enabled).ToList();
+            return LiveComponents().OfType<Collider2D>().Where(c => c.enabled).ToList();
         }
 
         internal static Collider2D ColliderAt(Vector2 point)

@@ -51,8 +51,8 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original, null); }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type) { return Engine.Live().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.Live().SelectMany(g => g.components).OfType<T>().ToArray(); }
+        public static Object FindObjectOfType(Type type) { return Engine.LiveComponents().FirstOrDefault(type.IsInstanceOfType); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.LiveComponents().OfType<T>().ToArray(); }
     }
 
     public class ScriptableObject : Object

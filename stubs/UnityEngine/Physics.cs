@@ -104,7 +104,7 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             float best = float.MaxValue;
-            foreach (var box in Engine.Live().SelectMany(g => g.components).OfType<BoxCollider>().Where(b => b.enabled))
+            foreach (var box in Engine.LiveComponents().OfType<BoxCollider>().Where(b => b.enabled))
             {
                 Vector3 s = box.transform.lossyScale, c = box.transform.position + Vector3.Scale(s, box.center);
                 Vector3 half = Vector3.Scale(s, box.size) / 2;
