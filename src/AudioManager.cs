@@ -272,12 +272,9 @@ public class AudioManager : MonoBehaviour
         if (fadeIn)
         {
             _bufferedAudio[sound].volume = 0f;
-            if (!_fadingInClips.Contains(_bufferedAudio[sound]))
-            {
-                _fadingInClips.Add(_bufferedAudio[sound]);
-            }
-
-            // Times are appended for every fade-in, even when the source was already in the list.
+            // A source already fading in starts again from 0 with the new fade time.
+            RemoveFadingIn(_bufferedAudio[sound]);
+            _fadingInClips.Add(_bufferedAudio[sound]);
             _fadingInCurrentTime.Add(0f);
             _fadingInTotalTime.Add(fadeTime);
         }
@@ -364,7 +361,7 @@ public class AudioManager : MonoBehaviour
         }
         _bufferedAudio[sound].volume = _LOW_VOLUME;
         // Removed from fading so Update doesn't override the volume set here.
-        _fadingInClips.Remove(_bufferedAudio[sound]);
+        RemoveFadingIn(_bufferedAudio[sound]);
     }
 
     public void NormalVolume(ESOUND_TYPE sound)
@@ -374,7 +371,18 @@ public class AudioManager : MonoBehaviour
             return;
         }
         _bufferedAudio[sound].volume = _AUDIO_VOLUMES[sound];
-        _fadingInClips.Remove(_bufferedAudio[sound]);
+        RemoveFadingIn(_bufferedAudio[sound]);
+    }
+
+    private void RemoveFadingIn(AudioSource source)
+    {
+        var index = _fadingInClips.IndexOf(source);
+        if (index >= 0)
+        {
+            _fadingInClips.RemoveAt(index);
+            _fadingInCurrentTime.RemoveAt(index);
+            _fadingInTotalTime.RemoveAt(index);
+        }
     }
 
     private ESOUND_TYPE GetSoundTypeBySource(AudioSource clip)

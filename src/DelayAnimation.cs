@@ -14,6 +14,7 @@ public class DelayAnimation : MonoBehaviour
     void Awake()
     {
         _anim = GetComponentInChildren<Animation>();
+        _currentTime = Time.time;
 
         if (useStartNormalizedTime == true)
         {
@@ -24,8 +25,7 @@ public class DelayAnimation : MonoBehaviour
 
     void Update()
     {
-        // Delay is measured from time 0 since _currentTime keeps its default, and the check
-        // repeats every frame after it.
+        // Delay is measured from Awake, and the check repeats every frame after it.
         if (useDelay == true && Time.time - _currentTime > delay)
         {
             _anim.Play();

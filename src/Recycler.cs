@@ -716,7 +716,7 @@ public class Recycler : MonoBehaviour
                                              "time", animationDuration,
                                              "easeType", iTween.EaseType.easeInSine));
 
-        shadow.transform.position = shadowScale * _recyclerScale;
+        shadow.transform.localScale = shadowScale * _recyclerScale;
         iTween.Stop(shadow.gameObject);
         iTween.ScaleTo(shadow.gameObject, iTween.Hash("scale", Vector3.zero,
                                                       "time", animationDuration,

@@ -23,6 +23,7 @@ public class ShadowEffect : MonoBehaviour
     private List<GameObject> _listOfChildren;
     private IEnumerator _colorCoroutine;
     private int _shadowsCount;
+    private float _greyValue = _NORMAL_COLOR;
 
     // Use this for initialization
     void Awake()
@@ -141,25 +142,21 @@ public class ShadowEffect : MonoBehaviour
 
     IEnumerator ShowShadow()
     {
-        // Progress is read from the first mesh only, so at least one SpriteMeshInstance child is
-        // required; the others follow its value.
-        while (_sprites[0].color.r > _SHADOW_COLOR)
+        // Progress is kept without the offset, and every mesh takes the same grey.
+        while (_greyValue > _SHADOW_COLOR)
         {
             yield return null;
 
-            float lastValue = 0f;
+            _greyValue -= _LERP_COLOR_STEP;
             foreach (SpriteMeshInstance sprite in _sprites)
             {
-                float newValue = sprite.color.r - _LERP_COLOR_STEP;
-                // The offset is added on top of the grey step each frame, and the next step reads
-                // the tinted red back.
-                sprite.color = new Color(newValue, newValue, newValue) + extraColorOffset;
-                lastValue = newValue;
+                // The offset is added on top of the grey step.
+                sprite.color = new Color(_greyValue, _greyValue, _greyValue) + extraColorOffset;
             }
 
             if (_spriteRenderer != null)
             {
-                _spriteRenderer.color = new Color(lastValue, lastValue, lastValue) + extraColorOffset;
+                _spriteRenderer.color = new Color(_greyValue, _greyValue, _greyValue) + extraColorOffset;
             }
 
         }
@@ -167,20 +164,18 @@ public class ShadowEffect : MonoBehaviour
 
     IEnumerator HideShadow()
     {
-        while (_sprites[0].color.r < _NORMAL_COLOR)
+        while (_greyValue < _NORMAL_COLOR)
         {
             yield return null;
-            float lastValue = 0f;
+            _greyValue += _LERP_COLOR_STEP;
             foreach (SpriteMeshInstance sprite in _sprites)
             {
-                float newValue = sprite.color.r + _LERP_COLOR_STEP;
-                sprite.color = new Color(newValue, newValue, newValue) + extraColorOffset;
-                lastValue = newValue;
+                sprite.color = new Color(_greyValue, _greyValue, _greyValue) + extraColorOffset;
             }
 
             if (_spriteRenderer != null)
             {
-                _spriteRenderer.color = new Color(lastValue, lastValue, lastValue) + extraColorOffset;
+                _spriteRenderer.color = new Color(_greyValue, _greyValue, _greyValue) + extraColorOffset;
             }
         }
     }

@@ -182,7 +182,7 @@ public class ShowInventoryAfterPickup : MonoBehaviour {
     _lastAnimItem = go;
     // The wait matches the flight time, so the item reappears in the inventory just as its icon
     // lands.
-    StartCoroutine(AddRejectedItem());
+    StartCoroutine(AddRejectedItem(item));
     if (!flyingToBagItemSound) {
       var sceneName = SceneManager.GetActiveScene().name;
       if (sceneName != "Intro" && sceneName != "NewWorldMap") {
@@ -233,14 +233,14 @@ public class ShowInventoryAfterPickup : MonoBehaviour {
     Destroy((GameObject)item);
   }
 
-  private IEnumerator AddRejectedItem() {
+  private IEnumerator AddRejectedItem(InvItem item) {
     yield return new WaitForSeconds(_INVENTORY_REJECTED_ANIM_TIME);
      
     // The added item is assumed to land at the end of localItems, and its texture and label are
     // overwritten there.
-    KickStarter.runtimeInventory.Add(_recycler.LastSelectedItem.id, 1, false);
+    KickStarter.runtimeInventory.Add(item.id, 1, false);
     KickStarter.runtimeInventory.localItems[KickStarter.runtimeInventory.localItems.Count - 1].tex =
-      _recycler.LastSelectedItem.tex;
+      item.tex;
     KickStarter.runtimeInventory.localItems[KickStarter.runtimeInventory.localItems.Count - 1].label =
       string.Empty;
   }

@@ -144,6 +144,7 @@ public class RecyclingTests : Host
         _recycler.UsedGlassItem();
         var hole = _bins[EITEM_RECYCLE_TYPE.BATTERY].containerHole.position;
         Assert.False(_recycler.RecycleItem(EITEM_RECYCLE_TYPE.BATTERY, hole));
+        KickStarter.runtimeInventory.SelectItem(KickStarter.runtimeInventory.localItems[0]);
         Assert.True(KickStarter.actionListManager.IsListRunning(_bins[EITEM_RECYCLE_TYPE.BATTERY].wrongContainerActionList));
         Assert.Equal(2, Global(0));
         Assert.False(KickStarter.runtimeInventory.IsCarryingItem(2));
@@ -153,6 +154,7 @@ public class RecyclingTests : Host
         Assert.InRange(Vector3.Distance((hole + Bag) / 2, flying.transform.position), 0f, 0.1f);
         Run(0.4f);
         Assert.False(flying);
+        Assert.Equal(new[] { 1, 2 }, KickStarter.runtimeInventory.localItems.Select(i => i.id));
         var back = KickStarter.runtimeInventory.localItems.Last();
         Assert.Equal((2, glass.tex, ""), (back.id, back.tex, back.label));
         Assert.Empty(Flying());
@@ -197,6 +199,19 @@ public class RecyclingTests : Host
         _recycler.HideInventory();
         Assert.Equal((true, false, false, HotspotDetection.PlayerVicinity),
             (Menu("InvIcon").isOn, Menu("RecycleInvIcon").isOn, Menu("RecycleInventory").isOn, KickStarter.settingsManager.hotspotDetection));
+    }
+
+    [Fact]
+    public void TheShadowShrinksFromFullSizeAsTheMerchantLeaves()
+    {
+        var shadow = _recycler.shadow.transform;
+        var pinned = shadow.position;
+        _recycler.FlyAway();
+        while (Merchant() != "Merchant_FlyLoop R") Engine.Step(Frame);
+        Assert.InRange(shadow.localScale.x, 13f, 13.5f);
+        Assert.Equal(pinned, shadow.position);
+        Run(3f);
+        Assert.Equal(Vector3.zero, shadow.localScale);
     }
 
     [Fact]

@@ -90,6 +90,7 @@ public class SceneryTests : Host
                 Add<SpriteMeshInstance>("Head", character.gameObject);
                 character.transform.position = new Vector3(10, 0, 0);
             }
+            lana.extraColorOffset = new Color(0.05f, 0, 0, 0);
             foreach (var (name, x) in new[] { ("Palm Shadow", 0f), ("Lizards Rock Shadow Collider", 0.5f) })
             {
                 var shadow = Add<BoxCollider2D>(name);
@@ -102,17 +103,17 @@ public class SceneryTests : Host
         lana.transform.position = Vector3.zero;
         marco.transform.position = new Vector3(1.2f, 0, 0);
         Run(3 * Frame);
-        Assert.All(sprites, s => Assert.InRange(s.color.r, 0.8f, 0.95f));
+        Assert.All(sprites, s => Assert.InRange(s.color.r, 0.85f, 0.95f));
         Run(0.5f);
-        Assert.All(sprites, s => Assert.Equal(0.7f, s.color.r, 1));
+        Assert.All(sprites, s => Assert.Equal(0.75f, s.color.r, 3));
         Assert.All(marco.GetComponentsInChildren<SpriteMeshInstance>(), s => Assert.Equal(1f, s.color.r));
 
         lana.transform.position = new Vector3(1.2f, 0, 0);
         Run(0.5f);
-        Assert.All(sprites, s => Assert.Equal(0.7f, s.color.r, 1));
+        Assert.All(sprites, s => Assert.Equal(0.75f, s.color.r, 3));
         lana.transform.position = new Vector3(10, 0, 0);
         Run(0.5f);
-        Assert.All(sprites, s => Assert.Equal(1f, s.color.r, 1));
+        Assert.All(sprites, s => Assert.Equal(1.05f, s.color.r, 3));
     }
 
     [Fact]
@@ -147,6 +148,7 @@ public class SceneryTests : Host
     {
         DelayAnimation delay = null;
         Animation animation = null;
+        Run(5f);
         Engine.Load(() =>
         {
             delay = Add<DelayAnimation>("Flag");

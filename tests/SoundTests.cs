@@ -77,6 +77,18 @@ public class SoundTests : Host
     }
 
     [Fact]
+    public void AFadeInAfterLowVolumeTakesItsFullTime()
+    {
+        _audio.PlayMusic(ESOUND_TYPE.MUSIC_LIBERTY_LOW, true);
+        Run(1f);
+        _audio.LowVolume(ESOUND_TYPE.MUSIC_LIBERTY_LOW);
+        _audio.Play(ESOUND_TYPE.SFX_MONUMENT_OUT, true);
+        Run(1.5f);
+        Assert.Equal(0.5f, Source("general - monument out").volume, 3);
+        Assert.Equal(0.15f, Source("nyc - theme 1").volume);
+    }
+
+    [Fact]
     public void DelayedPlayStartsLaterUnlessStopped()
     {
         _audio.Play(ESOUND_TYPE.SFX_WIN, false, false, 2f);
