@@ -88,8 +88,11 @@ public class CharacterTests : Host
 
         lana.gameObject.SendMessage("PlayThrow", 5);
         lana.GetComponent<ThrowAnimation>().ContinuePlace();
-        Run(1f);
-        Assert.Equal(hold, GameObject.FindObjectsOfType<Transform>().Single(t => t.name == "SodaCan(Clone)").position);
+        Engine.Step(Frame);
+        Assert.Equal(0, force.holdObject.childCount);
+        Run(2f);
+        var placed = GameObject.FindObjectsOfType<Transform>().Single(t => t.name == "SodaCan(Clone)");
+        Assert.Equal((hold, null), (placed.position, placed.parent));
 
         force.PlaySurprise();
         Assert.Equal("Lana_Surprise R", Clip(lana));

@@ -39,11 +39,15 @@ public class CreatureTests : Host
         Assert.InRange(flying[3].time - flying[2].time, 0.05f, 0.07f);
         Assert.True(Playing(mantas[0].GetComponent<Animator>(), "Manta_Idle2Fly"));
 
+        var animator = mantas[1].GetComponent<Animator>();
+        animator.Play("Manta_Fly");
         Vector3 position = mantas[1].transform.position, shadow = mantas[1].shadow.position;
         mantas[1].Fly();
-        Engine.Step(Frame);
-        Assert.Equal(position + new Vector3(-0.1f, 0.1f, 0), mantas[1].transform.position);
-        Assert.Equal(shadow + new Vector3(0, -0.05f, 0), mantas[1].shadow.position);
+        Run(2 * Frame);
+        Assert.Equal(position + new Vector3(-0.2f, 0.2f, 0), mantas[1].transform.position);
+        Assert.Equal(shadow + new Vector3(0, -0.1f, 0), mantas[1].shadow.position);
+        Assert.True(Playing(animator, "Manta_Fly"));
+        Assert.Equal(2 * Frame, animator.GetCurrentAnimatorStateInfo(0).normalizedTime);
         Run(7.5f);
         Assert.True(mantas.All(m => m));
         Run(0.5f);

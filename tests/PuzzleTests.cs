@@ -171,7 +171,7 @@ public class PuzzleTests : Host
         shipyard.EnableStopDuneBotTrigger();
         Assert.True(shipyard.stopDuneBotTrigger.activeSelf);
 
-        shipyard.whaleMultiSorting = Add<MultiFollowSortingMap>("Whale");
+        Engine.Load(() => (shipyard.whaleMultiSorting = Add<MultiFollowSortingMap>("Whale")).sprites = new Anima2D.SpriteMeshInstance[0]);
         shipyard.whaleSorting = shipyard.whaleMultiSorting.GetComponent<FollowSortingMap>();
         shipyard.DisableWhaleSorting();
         Assert.False(shipyard.whaleMultiSorting.enabled || shipyard.whaleSorting.enabled || shipyard.whaleSorting.followSortingMap);

@@ -119,9 +119,13 @@ public class SceneryTests : Host
     [Fact]
     public void MoveLoopSwingsOnASine()
     {
-        var loop = Add<MoveLoop>("Gull");
-        loop.speed = 1f;
-        loop.moveBy = new Vector3(2, 0, 0);
+        MoveLoop loop = null;
+        Engine.Load(() =>
+        {
+            loop = Add<MoveLoop>("Gull");
+            loop.speed = 1f;
+            loop.moveBy = new Vector3(2, 0, 0);
+        });
         Engine.Step(Frame);
         Assert.Equal(1f, loop.transform.position.x, 3);
         Run(Mathf.PI / 2);

@@ -173,11 +173,13 @@ public class ScreensTests : Host
     [Fact]
     public void CameraSwitchShowsOneObjectAtATime()
     {
-        var cameraSwitch = Add<CameraSwitch>("Switch");
-        cameraSwitch.enabled = false;
-        cameraSwitch.objects = new[] { Obj("A"), Obj("B"), Obj("C") };
-        cameraSwitch.text = Add<Text>("Label");
-        cameraSwitch.enabled = true;
+        CameraSwitch cameraSwitch = null;
+        Engine.Load(() =>
+        {
+            cameraSwitch = Add<CameraSwitch>("Switch");
+            cameraSwitch.objects = new[] { Obj("A"), Obj("B"), Obj("C") };
+            cameraSwitch.text = Add<Text>("Label");
+        });
         Assert.Equal("A", cameraSwitch.text.text);
         foreach (var expected in new[] { "B", "C", "A" })
         {
