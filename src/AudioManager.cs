@@ -203,12 +203,10 @@ public class AudioManager : MonoBehaviour
             if (fadeIn)
             {
                 _bufferedAudio[sound].volume = 0f;
-                if (!_fadingInClips.Contains(_bufferedAudio[sound]))
-                {
-                    _fadingInClips.Add(_bufferedAudio[sound]);
-                    _fadingInCurrentTime.Add(0f);
-                    _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
-                }
+                RemoveFadingIn(_bufferedAudio[sound]);
+                _fadingInClips.Add(_bufferedAudio[sound]);
+                _fadingInCurrentTime.Add(0f);
+                _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
             }
             else
             {

@@ -67,13 +67,13 @@ public class SoundTests : Host
         Assert.Equal(0f, birds.volume);
         Run(1.5f);
         Assert.Equal(0.5f, birds.volume, 3);
-        Run(1.5f + Frame);
-        Assert.Equal(1f, birds.volume);
 
         _audio.Play(ESOUND_TYPE.SFX_BIRDS, true);
         Assert.Equal(0f, birds.volume);
         Run(1.5f);
         Assert.Equal(0.5f, birds.volume, 3);
+        Run(1.5f + Frame);
+        Assert.Equal(1f, birds.volume);
     }
 
     [Fact]
