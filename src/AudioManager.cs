@@ -203,10 +203,7 @@ public class AudioManager : MonoBehaviour
             if (fadeIn)
             {
                 _bufferedAudio[sound].volume = 0f;
-                RemoveFadingIn(_bufferedAudio[sound]);
-                _fadingInClips.Add(_bufferedAudio[sound]);
-                _fadingInCurrentTime.Add(0f);
-                _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
+                AddFadingIn(_bufferedAudio[sound], DEFAULT_FADE_MUSIC_TIME);
             }
             else
             {
@@ -270,11 +267,7 @@ public class AudioManager : MonoBehaviour
         if (fadeIn)
         {
             _bufferedAudio[sound].volume = 0f;
-            // A source already fading in starts again from 0 with the new fade time.
-            RemoveFadingIn(_bufferedAudio[sound]);
-            _fadingInClips.Add(_bufferedAudio[sound]);
-            _fadingInCurrentTime.Add(0f);
-            _fadingInTotalTime.Add(fadeTime);
+            AddFadingIn(_bufferedAudio[sound], fadeTime);
         }
         else
         {
@@ -294,9 +287,7 @@ public class AudioManager : MonoBehaviour
         if (fadeIn)
         {
             audio.volume = 0f;
-            _fadingInClips.Add(audio);
-            _fadingInCurrentTime.Add(0f);
-            _fadingInTotalTime.Add(DEFAULT_FADE_MUSIC_TIME);
+            AddFadingIn(audio, DEFAULT_FADE_MUSIC_TIME);
         }
         else
         {
@@ -309,16 +300,7 @@ public class AudioManager : MonoBehaviour
         if (_bufferedAudio.ContainsKey(sound))
         {
             _bufferedAudio[sound].Stop();
-            // Removal keeps the three fade-in lists in step.
-            for (int i = 0; i < _fadingInClips.Count; i++)
-            {
-                if (_fadingInClips[i] == _bufferedAudio[sound])
-                {
-                    _fadingInClips.RemoveAt(i);
-                    _fadingInCurrentTime.RemoveAt(i);
-                    _fadingInTotalTime.RemoveAt(i);
-                }
-            }
+            RemoveFadingIn(_bufferedAudio[sound]);
         }
     }
 
@@ -372,6 +354,20 @@ public class AudioManager : MonoBehaviour
         RemoveFadingIn(_bufferedAudio[sound]);
     }
 
+    /// <summary>
+    /// A source already fading in starts again from 0 with the new fade time.
+    /// </summary>
+    private void AddFadingIn(AudioSource source, float fadeTime)
+    {
+        RemoveFadingIn(source);
+        _fadingInClips.Add(source);
+        _fadingInCurrentTime.Add(0f);
+        _fadingInTotalTime.Add(fadeTime);
+    }
+
+    /// <summary>
+    /// Removal keeps the three fade-in lists in step.
+    /// </summary>
     private void RemoveFadingIn(AudioSource source)
     {
         var index = _fadingInClips.IndexOf(source);
