@@ -241,6 +241,7 @@ public class AudioManager : MonoBehaviour
         // The previous track fades out over the same time as the new one fades in.
         if (_currentMusic != null)
         {
+            RemoveFadingIn(_currentMusic);
             _fadingOutClips.Add(_currentMusic);
             _fadingOutCurrentTime.Add(0f);
             _fadingOutTotalTime.Add(fadeTime);
@@ -258,6 +259,14 @@ public class AudioManager : MonoBehaviour
         }
 
         _currentMusic = _bufferedAudio[sound];
+        // The current music leaves the fade-out lists, so a track coming back isn't faded to 0.
+        var fadingOutIndex = _fadingOutClips.IndexOf(_currentMusic);
+        if (fadingOutIndex >= 0)
+        {
+            _fadingOutClips.RemoveAt(fadingOutIndex);
+            _fadingOutCurrentTime.RemoveAt(fadingOutIndex);
+            _fadingOutTotalTime.RemoveAt(fadingOutIndex);
+        }
 
         // Restarted even if it is the current track, so replaying the same music begins again.
         _bufferedAudio[sound].Stop();

@@ -60,6 +60,23 @@ public class SoundTests : Host
     }
 
     [Fact]
+    public void MusicSwitchedAwayAndBackWithinTheFadeComesBack()
+    {
+        _audio.PlayMusic(ESOUND_TYPE.MUSIC_TAJMAHAL_LOW, true);
+        Run(3.5f);
+        _audio.PlayMusic(ESOUND_TYPE.MUSIC_TAJMAHAL_MED, true);
+        Run(1f);
+        _audio.PlayMusic(ESOUND_TYPE.MUSIC_TAJMAHAL_LOW, true);
+        Run(6f);
+        var low = Source("india - theme 1");
+        var med = Source("india - theme 2");
+        Assert.Equal(0.35f, low.volume, 3);
+        Assert.True(low.isPlaying);
+        Assert.Equal(0f, med.volume);
+        Assert.False(med.isPlaying);
+    }
+
+    [Fact]
     public void PlayWithFadeInRisesToTheTableVolume()
     {
         _audio.Play(ESOUND_TYPE.SFX_BIRDS, true);
