@@ -143,9 +143,8 @@ public class AudioManager : MonoBehaviour
                 _fadingInClips.RemoveAt(i);
                 _fadingInCurrentTime.RemoveAt(i);
                 _fadingInTotalTime.RemoveAt(i);
-                // Restarting from 0 keeps the parallel lists consistent after a removal, at the
-                // cost of rescanning.
-                i = 0;
+                // Steps back so the entry that moved into this index is handled this frame.
+                i--;
             }
         }
         for (var i = 0; i < _fadingOutClips.Count; i++)
@@ -168,7 +167,7 @@ public class AudioManager : MonoBehaviour
                 _fadingOutClips.RemoveAt(i);
                 _fadingOutCurrentTime.RemoveAt(i);
                 _fadingOutTotalTime.RemoveAt(i);
-                i = 0;
+                i--;
             }
         }
     }

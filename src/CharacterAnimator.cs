@@ -28,8 +28,6 @@ public class CharacterAnimator : AnimEngine
             return;
 
         ((CharacterAnimator)character.GetAnimEngine())._playingCustom = true;
-        // Stops a pending ReturnToIdle, so an earlier timer cannot cut this clip short.
-        character.StopAllCoroutines();
         string animNameToUse = character.name + "_" + animName + ((_facingLeft == true || forceLeft == true) ? " L" : " R");
 
         if (character.GetAnimation() [animNameToUse] == null)
@@ -37,10 +35,12 @@ public class CharacterAnimator : AnimEngine
             animNameToUse = character.name + "_" + animName + " R";
         }
 
+        // A clip already playing keeps its pending ReturnToIdle.
         if (character.GetAnimation().IsPlaying(animNameToUse))
             return;
         
-
+        // Stops a pending ReturnToIdle, so an earlier timer cannot cut this clip short.
+        character.StopAllCoroutines();
         character.GetAnimation().Play(animNameToUse);
 
         if (returnToIdle == true)
@@ -176,13 +176,14 @@ public class CharacterAnimator : AnimEngine
     public void PlayVictory()
     {
         ((CharacterAnimator)character.GetAnimEngine())._playingCustom = true;
-        character.StopAllCoroutines();
 
         string animNameToUse = character.name + "_Victory R";
 
+        // A victory already playing keeps its pending ReturnToIdle.
         if (character.GetAnimation().IsPlaying(animNameToUse))
             return;
 
+        character.StopAllCoroutines();
         character.GetAnimation().Play(animNameToUse);
         character.StartCoroutine(ReturnToIdle(character.GetAnimation() [animNameToUse].length));
     }

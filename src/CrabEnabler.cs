@@ -17,9 +17,10 @@ public class CrabEnabler : MonoBehaviour
     {
         if (coll2d == hotspotOtherCollider)
         {
-            // The crab can be used only while the other collider overlaps this trigger.
+            // The crab can be used only while the other collider overlaps this trigger, so it
+            // takes clicks then.
             crabHotspot.provideUseInteraction = true;
-            _hotspotClickableHandler.ForceIgnoreRaycast();
+            crabHotspot.gameObject.layer = LayerMask.NameToLayer("Default");
         }
     }
 

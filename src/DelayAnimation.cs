@@ -25,10 +25,11 @@ public class DelayAnimation : MonoBehaviour
 
     void Update()
     {
-        // Delay is measured from Awake, and the check repeats every frame after it.
+        // Delay is measured from Awake, and the clip is started once after it.
         if (useDelay == true && Time.time - _currentTime > delay)
         {
             _anim.Play();
+            enabled = false;
         }
     }
 }

@@ -196,9 +196,8 @@ public class FootstepsPool : MonoBehaviour
 						_footstepTimes[ i ] = Time.time;
 					} else
 					{
-						// This break leaves the character loop, so characters later in the array
-						// get no print check this frame, though the fade below still runs.
-						break;
+						// A print nearby skips only this character; later ones are still checked.
+						continue;
 					}
 				}
 

@@ -121,15 +121,16 @@ public class ForceAnimation : MonoBehaviour
             instantiatedObject.transform.localPosition = Vector3.zero;
             instantiatedObject.transform.localRotation = Quaternion.identity;
 
-            // The new item replaces any earlier held one.
-            if (_instantiatedObject != null)
-            {
-                Destroy(_instantiatedObject);
-            }
-
             _currentAnimTime = Time.time;
             // The timeout uses the R clip length for both sides.
             _targetAnimTime = _animation [_char.name + "_Hold R"].length;
+            _usingAnimLoop = false;
+        }
+
+        // The new hold replaces any earlier held item.
+        if (_instantiatedObject != null)
+        {
+            Destroy(_instantiatedObject);
         }
 
         _instantiatedObject = instantiatedObject;
@@ -147,14 +148,14 @@ public class ForceAnimation : MonoBehaviour
             instantiatedObject.transform.localPosition = Vector3.zero;
             instantiatedObject.transform.localRotation = Quaternion.identity;
 
-            if (_instantiatedObject != null)
-            {
-                Destroy(_instantiatedObject);
-            }
-
             _currentAnimTime = Time.time;
             // An infinite timeout leaves only the loop check in Update to end this hold.
             _targetAnimTime = float.PositiveInfinity;
+        }
+
+        if (_instantiatedObject != null)
+        {
+            Destroy(_instantiatedObject);
         }
 
         _instantiatedObject = instantiatedObject;
@@ -173,14 +174,15 @@ public class ForceAnimation : MonoBehaviour
             instantiatedObject = Instantiate(Resources.Load(_ITEM_PREFABS_RESOURCES [itemIndex])) as GameObject;
             instantiatedObject.transform.parent = holdObject;
             instantiatedObject.transform.localPosition = Vector3.zero;
-            // Called before the new item is assigned, so it removes the previous item and clears
-            // the custom flag, letting Throw start below.
-            DestroyInstantiatedObject();
 
             _currentAnimTime = Time.time;
             _targetAnimTime = _animation [_char.name + "_Throw R"].length;
+            _usingAnimLoop = false;
         }
 
+        // Called before the new item is assigned, so it removes the previous item and clears
+        // the custom flag, letting Throw start below.
+        DestroyInstantiatedObject();
         _instantiatedObject = instantiatedObject;
         LastItemIndex = itemIndex;
         _anim.PlayCustom("Throw", Mathf.Sign(_char.spriteChild.localScale.x) == -1, true);
@@ -196,12 +198,12 @@ public class ForceAnimation : MonoBehaviour
             instantiatedObject.transform.parent = holdObject;
             instantiatedObject.transform.localPosition = Vector3.zero;
 
-            DestroyInstantiatedObject();
-
             _currentAnimTime = Time.time;
             _targetAnimTime = _animation [_char.name + "_Crouch R"].length;
+            _usingAnimLoop = false;
         }
 
+        DestroyInstantiatedObject();
         _instantiatedObject = instantiatedObject;
         LastItemIndex = itemIndex;
         _anim.PlayCustom("Crouch", Mathf.Sign(_char.spriteChild.localScale.x) == -1, true);

@@ -30,9 +30,9 @@ public class HeatManager : MonoBehaviour
     {
         get
         {
-            // The scene is searched only on the first access. If no HeatManager existed then,
-            // later calls keep returning null.
-            if (_hasCheckedOnce)
+            // The scene is searched again while no live HeatManager is cached, so a newly loaded
+            // scene finds its own.
+            if (_hasCheckedOnce && _instance != null)
             {
                 return _instance;
             }

@@ -95,7 +95,8 @@ public class Hyena : MonoBehaviour
 
     public void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject.tag == "Player")
+        // A running attack is not started again.
+        if (other.gameObject.tag == "Player" && !_isAttacking)
         {
             // The Player-tagged collider is expected on a child of the player's root object, so
             // the parent is used for position and ForceAnimation.

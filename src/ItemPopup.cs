@@ -98,7 +98,7 @@ public class ItemPopup : MonoBehaviour
             _hotspotCollider2D.gameObject.layer = KickStarter.runtimeInventory.selectedItem == null ? 2 : 0;
             if (!_hotspot.IsOn())
             {
-                HideView();
+                Hide();
             }
             else
             {
@@ -106,14 +106,18 @@ public class ItemPopup : MonoBehaviour
             }
         }
 
-        // A hotspot switched off releases the popup and plays ShowView backwards from its start.
+        // A hotspot switched off releases the popup. A hide clip still playing is left to finish;
+        // otherwise ShowView is played backwards from its start.
         if (_hotspot != null && !_hotspot.IsOn())
         {
             _hotspot = null;
-            _animation.Stop();
-            _animation[_SHOW_VIEW_ANIMATION].speed = -_animSpeed;
-            _animation[_SHOW_VIEW_ANIMATION].normalizedTime = 0f;
-            _animation.Play(_SHOW_VIEW_ANIMATION);
+            if (!_animation.isPlaying)
+            {
+                _animation.Stop();
+                _animation[_SHOW_VIEW_ANIMATION].speed = -_animSpeed;
+                _animation[_SHOW_VIEW_ANIMATION].normalizedTime = 0f;
+                _animation.Play(_SHOW_VIEW_ANIMATION);
+            }
         }
         
     }
@@ -208,8 +212,8 @@ public class ItemPopup : MonoBehaviour
     public void Hide()
     {
         // Does nothing when already hidden; the context check must match Show so the same clip is
-        // reversed.
-        if (State == PopupState.Hidden || _hotspot == null || !_hotspot.IsOn())
+        // reversed, also for a hotspot switched off while shown.
+        if (State == PopupState.Hidden || _hotspot == null)
         {
             return;
         }

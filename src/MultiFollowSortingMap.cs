@@ -49,9 +49,9 @@ public class MultiFollowSortingMap : MonoBehaviour
 		//there is a chance that the sorting map's update will be called after ours, meaning we may be missing our sorting order
 		try
 		{
-			// TryParse does not throw FormatException, so the catch path only runs if GetOrder
-			// itself throws; a failed parse leaves the order at 0.
-			int.TryParse(_followSortingMap.GetOrder(), out _lastSortingOrder);
+			// An order that does not parse yet throws FormatException, so the map is updated and
+			// read again; a second failed parse leaves the order at 0.
+			_lastSortingOrder = int.Parse(_followSortingMap.GetOrder());
 		}
 		catch (FormatException)
 		{
@@ -86,11 +86,11 @@ public class MultiFollowSortingMap : MonoBehaviour
 			// Keeps each sprite's own offset: a sprite originally at 3 with map order 20 becomes
 			// 23.
 			sprites[i].sortingOrder = _originalSortingOrders[i] + order;
+		}
 
-			if (sortGroup != null)
-			{
-				sortGroup.sortingOrder = order;
-			}
+		if (sortGroup != null)
+		{
+			sortGroup.sortingOrder = order;
 		}
 
 		//update last order

@@ -126,9 +126,6 @@ public class Recycler : MonoBehaviour
         _isLanding = false;
         _isTakingOff = false;
         _lastItemAddedWasRejected = false;
-        // Writes through the AC variable index, which is still 0 here because Start resolves the
-        // real index later; this reset lands on whichever global is first.
-        RecyclableItemsInInventoryCount = 0;
         _recycledItemsCount = 0;
         // Only items present in the scene at Awake count toward the level total; items spawned
         // later are never included.
@@ -206,6 +203,8 @@ public class Recycler : MonoBehaviour
                     _recyclableItemsInInventoryACVarIndex = i;
             }
         }
+        // Reset once the real index is known.
+        RecyclableItemsInInventoryCount = 0;
         
         PlayIdleAnimation();
     }

@@ -64,6 +64,8 @@ public class ScreenPrompt : MonoBehaviour
     {
         promptObject.SetActive(false);
 
+        // A cutscene still waiting to start is cancelled.
+        StopAllCoroutines();
         KickStarter.stateHandler.EndCutscene();
         EventClosedPrompt();
         _isOn = false;

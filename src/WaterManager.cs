@@ -127,6 +127,9 @@ public class WaterManager : MonoBehaviour
         {
             CollectedWater = _WATER_BOTTLE_CAPACITY;
         }
+        GlobalVariables.SetIntegerValue(_collectedWaterACVarIndex, CollectedWater, true);
+        // The counter starts from the collected amount when water is consumed later.
+        _currentValue = CollectedWater;
         UpdateWaterLevel();
     }
 

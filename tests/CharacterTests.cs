@@ -35,7 +35,9 @@ public class CharacterTests : Host
 
         animator.PlayVictory();
         animator.PlayCustom("Hold");
-        Run(1.4f);
+        Run(0.7f);
+        animator.PlayVictory();
+        Run(0.7f);
         Assert.Equal("Lana_Victory R", Clip(lana));
         Run(0.2f);
         Assert.Equal("Lana_Idle R", Clip(lana));
@@ -65,11 +67,15 @@ public class CharacterTests : Host
         var lana = Lana();
         var force = lana.GetComponent<ForceAnimation>();
         var hold = new Vector3(1, 2, 0);
+        lana.gameObject.SendMessage("PlayLadder_Up");
+        force.StopCustom();
         lana.gameObject.SendMessage("PlayUse", 0);
         var tire = force.holdObject.GetChild(0);
         Assert.Equal(("Tire(Clone)", hold), (tire.name, tire.position));
         Assert.Equal("Lana_Hold R", Clip(lana));
-        Run(1.1f);
+        Run(0.9f);
+        Assert.True(tire);
+        Run(0.2f);
         Assert.False(tire);
         Assert.Equal("Lana_Idle R", Clip(lana));
 

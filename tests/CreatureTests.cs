@@ -92,7 +92,12 @@ public class CreatureTests : Host
             Assert.True(Playing(animator, "Hyena_Growl"));
             Assert.Equal(1f, hyena.transform.parent.localScale.x);
             feet.transform.localPosition = new Vector3(10, 0, 0);
-            Run(2.7f);
+            Run(1f);
+            feet.transform.localPosition = Vector3.zero;
+            Engine.Step(Frame);
+            Assert.False(KickStarter.actionListManager.IsActiveList);
+            feet.transform.localPosition = new Vector3(10, 0, 0);
+            Run(1.7f - Frame);
             Assert.True(Playing(animator, "Hyena_Growl"));
             Run(0.1f);
             Assert.True(Playing(animator, "Hyena_Idle"));
@@ -215,15 +220,16 @@ public class CreatureTests : Host
             other.transform.position = new Vector3(5, 0, 0);
             enabler.hotspotOtherCollider = other.GetComponent<BoxCollider2D>();
         });
-        KickStarter.runtimeInventory.SelectItem(new InvItem());
-        Assert.Equal(0, enabler.crabHotspot.gameObject.layer);
+        Assert.Equal(2, enabler.crabHotspot.gameObject.layer);
         other.transform.position = Vector3.zero;
         Engine.Step(Frame);
         Assert.True(enabler.crabHotspot.provideUseInteraction);
-        Assert.Equal(2, enabler.crabHotspot.gameObject.layer);
+        Assert.Equal(0, enabler.crabHotspot.gameObject.layer);
+        KickStarter.runtimeInventory.SelectItem(new InvItem());
         other.transform.position = new Vector3(5, 0, 0);
         Engine.Step(Frame);
         Assert.False(enabler.crabHotspot.provideUseInteraction);
+        Assert.Equal(2, enabler.crabHotspot.gameObject.layer);
     }
 
     [Fact]

@@ -93,7 +93,7 @@ public class HotspotTests : Host
         hotspot.TurnOff();
         Engine.Step(Frame);
         Assert.Equal(ItemPopup.PopupState.Hidden, popup.State);
-        Assert.Equal(-0.5f, popup.GetComponent<Animation>()["ShowView"].speed);
+        Assert.Equal(("ShowInteraction", -0.5f), (Shown(popup).name, Shown(popup).speed));
         hotspot.transform.position = Vector3.zero;
         Engine.Step(Frame);
         Assert.Equal(new Vector3(3, 2, 0), popup.transform.position);

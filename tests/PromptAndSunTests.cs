@@ -72,6 +72,13 @@ public class PromptAndSunTests : Host
             Assert.False(_prompt.promptObject.activeSelf);
             Assert.Equal(GameState.Normal, KickStarter.stateHandler.gameState);
             Assert.Equal(1, closed);
+
+            Add<ActionList>("Intro").RunFromIndex(0);
+            _prompt.TurnOn();
+            _prompt.NextPage();
+            _prompt.NextPage();
+            Run(3 * Frame);
+            Assert.Equal(GameState.Normal, KickStarter.stateHandler.gameState);
         }
         finally { ScreenPrompt.EventClosedPrompt -= onClosed; }
     }
@@ -124,5 +131,16 @@ public class PromptAndSunTests : Host
         Assert.Equal(180f, Green(), 0);
         _heat.DisableSun();
         Assert.False(_heat.sun.gameObject.activeSelf || _heat.sunOutline.gameObject.activeSelf);
+
+        Assert.Same(_heat, HeatManager.Instance);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Beach");
+        Engine.Step(Frame);
+        Engine.Load(() =>
+        {
+            _heat = Obj("Sun", null, typeof(Interaction)).AddComponent<HeatManager>();
+            _heat.sun = Add<Image>("SunImage", _heat.gameObject);
+            _heat.sunOutline = Add<Image>("SunOutline", _heat.gameObject);
+        });
+        Assert.Same(_heat, HeatManager.Instance);
     }
 }

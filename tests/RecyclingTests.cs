@@ -22,8 +22,9 @@ public class RecyclingTests : Host
     public RecyclingTests()
     {
         Engine.Reset("WhaleBoneyard");
-        foreach (var label in new[] { "RecyclableItemsInInventory", "AllItemsRecycled", "CollectedWater" })
+        foreach (var label in new[] { "AllItemsRecycled", "RecyclableItemsInInventory", "CollectedWater" })
             KickStarter.runtimeVariables.globalVars.Add(new GVar { label = label });
+        KickStarter.runtimeVariables.globalVars[1].val = 4;
         KickStarter.inventoryManager.items.AddRange(new[]
         {
             new InvItem { id = 1, label = "Battery Item" }, new InvItem { id = 2, label = "Glass Item" },
@@ -98,7 +99,7 @@ public class RecyclingTests : Host
     public void TheRightBinTakesTheItemForWater()
     {
         var battery = PickUp(_battery, 1);
-        Assert.Equal(1, Global(0));
+        Assert.Equal(1, Global(1));
         Assert.Equal((_battery.itemSpriteRenderer.sprite.texture, ""), (battery.tex, battery.label));
         var flying = Flying().Single();
         Assert.Same(battery.tex, flying.sprite.texture);
@@ -111,8 +112,8 @@ public class RecyclingTests : Host
         _recycler.UsedBatteryItem();
         _bins[EITEM_RECYCLE_TYPE.BATTERY].RecycleItem();
         Assert.Empty(KickStarter.runtimeInventory.localItems);
-        Assert.Equal(0, Global(0));
-        Assert.Equal(11, WaterManager.CollectedWater);
+        Assert.Equal(0, Global(1));
+        Assert.Equal((11, 11), (WaterManager.CollectedWater, Global(2)));
         Assert.Single(_recycler.GetComponentsInChildren<WaterEffect>(), w => Playing(w.GetComponent<Animator>(), "Water_GET_WhaleBoneyard"));
 
         var states = new List<(float, string)>();
@@ -127,12 +128,12 @@ public class RecyclingTests : Host
                      states.Select(s => s.Item2));
         Assert.InRange(states[2].Item1 - states[1].Item1, 3f, 3.1f);
         Assert.True(goodBye);
-        Assert.Equal(0, Global(1));
+        Assert.Equal(0, Global(0));
 
         PickUp(_glass, 2);
         _recycler.UsedGlassItem();
         Assert.True(_recycler.RecycleItem(EITEM_RECYCLE_TYPE.GLASS, Vector3.zero));
-        Assert.Equal(1, Global(1));
+        Assert.Equal(1, Global(0));
     }
 
     [Fact]
@@ -146,7 +147,7 @@ public class RecyclingTests : Host
         Assert.False(_recycler.RecycleItem(EITEM_RECYCLE_TYPE.BATTERY, hole));
         KickStarter.runtimeInventory.SelectItem(KickStarter.runtimeInventory.localItems[0]);
         Assert.True(KickStarter.actionListManager.IsListRunning(_bins[EITEM_RECYCLE_TYPE.BATTERY].wrongContainerActionList));
-        Assert.Equal(2, Global(0));
+        Assert.Equal(2, Global(1));
         Assert.False(KickStarter.runtimeInventory.IsCarryingItem(2));
         var flying = Flying().Single();
         Assert.Equal(hole, flying.transform.position);
@@ -159,7 +160,7 @@ public class RecyclingTests : Host
         Assert.Equal((2, glass.tex, ""), (back.id, back.tex, back.label));
         Assert.Empty(Flying());
         Assert.Equal(10, WaterManager.CollectedWater);
-        Assert.Equal(0, Global(1));
+        Assert.Equal(0, Global(0));
 
         PickUp(_battery, 1);
         Assert.Single(Flying());
