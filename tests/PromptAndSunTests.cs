@@ -24,9 +24,7 @@ public class PromptAndSunTests : Host
             _prompt.leftPage = Add<Text>("Left", _prompt.promptObject);
             _prompt.rightPage = Add<Text>("Right", _prompt.promptObject);
 
-            _heat = Obj("Sun", null, typeof(Interaction)).AddComponent<HeatManager>();
-            _heat.sun = Add<Image>("SunImage", _heat.gameObject);
-            _heat.sunOutline = Add<Image>("SunOutline", _heat.gameObject);
+            _heat = Sun();
             var shade = Add<BoxCollider2D>("Shade");
             shade.size = new Vector2(2, 2);
             shade.isTrigger = true;
@@ -37,6 +35,14 @@ public class PromptAndSunTests : Host
             _stranger.transform.position = new Vector3(20, 0, 0);
         });
         Engine.Step(Frame);
+    }
+
+    static HeatManager Sun()
+    {
+        var heat = Obj("Sun", null, typeof(Interaction)).AddComponent<HeatManager>();
+        heat.sun = Add<Image>("SunImage", heat.gameObject);
+        heat.sunOutline = Add<Image>("SunOutline", heat.gameObject);
+        return heat;
     }
 
     float Green() { return _heat.sun.color.g * 255; }
@@ -135,12 +141,7 @@ public class PromptAndSunTests : Host
         Assert.Same(_heat, HeatManager.Instance);
         UnityEngine.SceneManagement.SceneManager.LoadScene("Beach");
         Engine.Step(Frame);
-        Engine.Load(() =>
-        {
-            _heat = Obj("Sun", null, typeof(Interaction)).AddComponent<HeatManager>();
-            _heat.sun = Add<Image>("SunImage", _heat.gameObject);
-            _heat.sunOutline = Add<Image>("SunOutline", _heat.gameObject);
-        });
+        Engine.Load(() => _heat = Sun());
         Assert.Same(_heat, HeatManager.Instance);
     }
 }
