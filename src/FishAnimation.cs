@@ -17,7 +17,7 @@ public class FishAnimation : MonoBehaviour
 
     #region Private Variables
     private int _defaultOrder                        = 0;
-    private string _defalutLayer                     = "";
+    private string _defaultLayer                     = "";
     private bool _stopAnimating                      = false;
     private bool _isOutOfWater                       = false;
     private Animation _animation                     = null;
@@ -27,7 +27,7 @@ public class FishAnimation : MonoBehaviour
     private void Awake()
     {
         _defaultOrder   = fishSprite.sortingOrder;
-        _defalutLayer   = fishSprite.sortingLayerName;
+        _defaultLayer   = fishSprite.sortingLayerName;
         _meshRenderer   = fishSprite.GetComponent<SkinnedMeshRenderer>();
         _animation      = GetComponent<Animation>();
 
@@ -42,7 +42,7 @@ public class FishAnimation : MonoBehaviour
         if (_isOutOfWater)
         {
             fishSprite.sortingOrder      = _defaultOrder;
-            fishSprite.sortingLayerName  = _defalutLayer;
+            fishSprite.sortingLayerName  = _defaultLayer;
             _meshRenderer.enabled        = false;
         }
         else

@@ -12,7 +12,7 @@ public class Recycler : MonoBehaviour
     /// Labels of Adventure Creator global variables; Start resolves them to indices by label, so
     /// renaming either in the AC manager silently leaves the index at 0.
     /// </summary>
-    private const string _ALL_ITEMS_RECYCLED__AC_VAR = "AllItemsRecycled";
+    private const string _ALL_ITEMS_RECYCLED_AC_VAR = "AllItemsRecycled";
     private const string _RECYCLABLE_ITEMS_IN_INVENTORY_AC_VAR = "RecyclableItemsInInventory";
 
     /// <summary>
@@ -131,32 +131,32 @@ public class Recycler : MonoBehaviour
         // later are never included.
         _allItems = new List<RecyclableItem>(FindObjectsOfType<RecyclableItem>());
         _recyclableItemsACIds = new List<int>();
-        List<InvItem> labeledItemIDs = KickStarter.inventoryManager.items;
+        List<InvItem> inventoryItems = KickStarter.inventoryManager.items;
 
-        if (labeledItemIDs != null)
+        if (inventoryItems != null)
         {
-            for (int i = 0; i < labeledItemIDs.Count; i++)
+            for (int i = 0; i < inventoryItems.Count; i++)
             {
-                switch (labeledItemIDs[i].label)
+                switch (inventoryItems[i].label)
                 {
                     case _BATTERY_RECYCLABLE_ITEM_LABEL:
                         {
-                            _recyclableItemsACIds.Add(labeledItemIDs[i].id);
+                            _recyclableItemsACIds.Add(inventoryItems[i].id);
                             break;
                         }
                     case _GLASS_RECYCLABLE_ITEM_LABEL:
                         {
-                            _recyclableItemsACIds.Add(labeledItemIDs[i].id);
+                            _recyclableItemsACIds.Add(inventoryItems[i].id);
                             break;
                         }
                     case _METALPLASTIC_RECYCLABLE_ITEM_LABEL:
                         {
-                            _recyclableItemsACIds.Add(labeledItemIDs[i].id);
+                            _recyclableItemsACIds.Add(inventoryItems[i].id);
                             break;
                         }
                     case _PAPER_RECYCLABLE_ITEM_LABEL:
                         {
-                            _recyclableItemsACIds.Add(labeledItemIDs[i].id);
+                            _recyclableItemsACIds.Add(inventoryItems[i].id);
                             break;
                         }
                 }
@@ -197,7 +197,7 @@ public class Recycler : MonoBehaviour
         {
             for (int i = 0; i < globalVars.Count; i++)
             {
-                if (globalVars[i].label == _ALL_ITEMS_RECYCLED__AC_VAR)
+                if (globalVars[i].label == _ALL_ITEMS_RECYCLED_AC_VAR)
                     _allItemsRecycledACVarIndex = i;
                 else if (globalVars[i].label == _RECYCLABLE_ITEMS_IN_INVENTORY_AC_VAR)
                     _recyclableItemsInInventoryACVarIndex = i;

@@ -88,7 +88,7 @@ public class ShowInventoryAfterPickup : MonoBehaviour {
   /// Recyclable items are skipped here because the recycler calls ShowInventoryRecyclableItem
   /// itself with its own texture.
   /// </summary>
-  private void ShowInventory(InvItem item, int ammount) {
+  private void ShowInventory(InvItem item, int amount) {
     if (_recycler != null
         && _recycler.IsRecyclableItem(item)) {
       return;
@@ -129,13 +129,13 @@ public class ShowInventoryAfterPickup : MonoBehaviour {
   /// Unlike ShowInventory, this also enters manual mode, so the inventory closes on its own after
   /// the timer.
   /// </summary>
-  public void ShowInventoryRecyclableItem(InvItem item, Texture2D text) {
+  public void ShowInventoryRecyclableItem(InvItem item, Texture2D texture) {
     _currentTime = Time.time;
     _onManualMode = true;
 
     var go = new GameObject();
     SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
-    sr.sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), Vector2.zero);
+    sr.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
     sr.sortingOrder = 9999;
     go.transform.position = KickStarter.player.transform.position;
     var animObjPos = GetIconWorldPos();
@@ -161,13 +161,13 @@ public class ShowInventoryAfterPickup : MonoBehaviour {
   /// Flies a rejected item back from the container to the bag and re-adds it to the inventory once
   /// the flight ends.
   /// </summary>
-  public void ShowInventoryRejectedRecyclableItem(InvItem item, Texture2D text, Vector3 containerPos) {
+  public void ShowInventoryRejectedRecyclableItem(InvItem item, Texture2D texture, Vector3 containerPos) {
     _currentTime = Time.time;
     _onManualMode = true;
 
     var go = new GameObject();
     SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
-    sr.sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), Vector2.zero);
+    sr.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
     sr.sortingOrder = 9999;
     go.transform.position = containerPos;
     var animObjPos = GetIconWorldPos();

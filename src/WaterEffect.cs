@@ -8,8 +8,8 @@ public class WaterEffect : MonoBehaviour
 {
     private const float _ANIM_SPEED = 2f;
     private const string _WATER_WHALEBONEYARD = "Water_GET_WhaleBoneyard";
-    private const string _WATER_SHIPYARDD = "Water_GET_Shipyard";
-    private const string _WATER_SHIPYARDD_CRUISE = "Water_GET_Shipyard_Cruise";
+    private const string _WATER_SHIPYARD = "Water_GET_Shipyard";
+    private const string _WATER_SHIPYARD_CRUISE = "Water_GET_Shipyard_Cruise";
     private const string _WATER_OILRIG = "Water_GET_Oilrig";
 
     private Animator _animator;
@@ -38,12 +38,12 @@ public class WaterEffect : MonoBehaviour
                 }
             case "Shipyard":
                 {
-                    _animationName = _WATER_SHIPYARDD;
+                    _animationName = _WATER_SHIPYARD;
                     break;
                 }
             case "Shipyard_Cruise":
                 {
-                    _animationName = _WATER_SHIPYARDD_CRUISE;
+                    _animationName = _WATER_SHIPYARD_CRUISE;
                     break;
                 }
             case "Oilrig":

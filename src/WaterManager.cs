@@ -10,7 +10,7 @@ public class WaterManager : MonoBehaviour
 {
     #region Constants
     private const string _COLLECTED_WATER_AC_VAR = "CollectedWater";
-    private const string _LOOSE_WATER_STATE      = "Water_Lose";
+    private const string _LOSE_WATER_STATE       = "Water_Lose";
     private const int _WATER_BOTTLE_CAPACITY     = 100;
     private const float _WATER_DROP_ANIMATION_TIME   = 1f;
     private const float _TEXT_UPDATE_TIME            = 2f;
@@ -168,7 +168,7 @@ public class WaterManager : MonoBehaviour
         GlobalVariables.SetIntegerValue(_collectedWaterACVarIndex, CollectedWater, true);
 
         animator.enabled = true;
-        animator.Play(_LOOSE_WATER_STATE); 
+        animator.Play(_LOSE_WATER_STATE); 
 
         _isConsumingWater = true;
         UpdateWaterLevel();

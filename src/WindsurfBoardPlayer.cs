@@ -37,7 +37,7 @@ public class WindsurfBoardPlayer : MonoBehaviour
 
     #region Private Variables
     // Cache
-    private Transform _cachedTranform;
+    private Transform _cachedTransform;
     private Vector3 _mousePosition;
     private Vector3 _movingDirection;
     // Private Variables
@@ -46,16 +46,16 @@ public class WindsurfBoardPlayer : MonoBehaviour
     private EBOARD_STATE _currentState;
     private float _stopFactor;
     private ESLIDE_DIRECTION _slideDirection;
-    private PolygonCollider2D _naveMeshCollider;
+    private PolygonCollider2D _navMeshCollider;
     #endregion
 
     private void Awake()
     {
-        _cachedTranform = transform;
+        _cachedTransform = transform;
         _animator       = GetComponentInChildren<Animator>();
         _currentState   = EBOARD_STATE.WAITING;
 
-        _naveMeshCollider = GameObject.Find("Dune NavMesh").GetComponent<PolygonCollider2D>();
+        _navMeshCollider = GameObject.Find("Dune NavMesh").GetComponent<PolygonCollider2D>();
     }
 
     private void Start()
@@ -78,11 +78,11 @@ public class WindsurfBoardPlayer : MonoBehaviour
 
                     RaycastHit2D hitInfo   = Physics2D.Raycast(ray.origin, ray.direction);
 
-                    if (hitInfo.collider == _naveMeshCollider)
+                    if (hitInfo.collider == _navMeshCollider)
                     {
-                        if (_mousePosition.x > _cachedTranform.position.x)
+                        if (_mousePosition.x > _cachedTransform.position.x)
                         {
-                            var localDeclive = (_mousePosition.y - _cachedTranform.position.y) / (_mousePosition.x - _cachedTranform.position.x);
+                            var localDeclive = (_mousePosition.y - _cachedTransform.position.y) / (_mousePosition.x - _cachedTransform.position.x);
 
                             // A tap whose slope from the player is steeper downhill than the dune
                             // slope (-0.262) means steer down; anything flatter means steer up.
@@ -103,7 +103,7 @@ public class WindsurfBoardPlayer : MonoBehaviour
                 switch (_slideDirection)
                 {
                     case ESLIDE_DIRECTION.UP:
-                        var upPos       = _cachedTranform.position + new Vector3(1.2f, 0f, 0f) * _SPEED * Time.deltaTime;
+                        var upPos       = _cachedTransform.position + new Vector3(1.2f, 0f, 0f) * _SPEED * Time.deltaTime;
                         // Upper bound sits one unit below the dune line y = -0.262x - 32.722; once
                         // the predicted next position crosses it, the board turns back downhill.
                         var limit       = (-0.262 * upPos.x) - 32.722 - 1d;
@@ -116,7 +116,7 @@ public class WindsurfBoardPlayer : MonoBehaviour
                         break;
 
                     case ESLIDE_DIRECTION.DOWN:
-                        var downPos   = _cachedTranform.position + new Vector3(1.2f, -0.6f, 0f) * _SPEED * Time.deltaTime;
+                        var downPos   = _cachedTransform.position + new Vector3(1.2f, -0.6f, 0f) * _SPEED * Time.deltaTime;
                         // Lower bound follows the line y = -0.266x + 12.51 - 60, so for x = 0 the
                         // board turns uphill once it would drop below y = -47.49.
                         var downLimit = (-0.266 * downPos.x) - (-12.51) - 60d;
@@ -130,7 +130,7 @@ public class WindsurfBoardPlayer : MonoBehaviour
                 }
                 // Always moves by _movingDirection, which the limit checks may already have
                 // changed this frame.
-                _cachedTranform.position += _movingDirection * _SPEED * Time.deltaTime;
+                _cachedTransform.position += _movingDirection * _SPEED * Time.deltaTime;
                 break;
 
             case EBOARD_STATE.STOPING:
@@ -146,7 +146,7 @@ public class WindsurfBoardPlayer : MonoBehaviour
                     return;
                 }
 
-                _cachedTranform.position += new Vector3(1.2f, 0f, 0f) * _SPEED * _stopFactor * Time.deltaTime;
+                _cachedTransform.position += new Vector3(1.2f, 0f, 0f) * _SPEED * _stopFactor * Time.deltaTime;
                 break;
         }
     }
