@@ -90,7 +90,7 @@ public class FootstepsPool : MonoBehaviour
 
 		for ( int i = 0; i < numPooledFootsteps; i++ )
 		{
-			GameObject footstep = Instantiate( footstepPrefab, transform ) as GameObject;
+			GameObject footstep = Instantiate( footstepPrefab, transform );
 			_pooledFootsteps[ i ] = footstep.GetComponent< SpriteRenderer >();
 			_pooledFootsteps[ i ].sortingOrder = _ORDER_IN_LAYER;
 			_pooledFootsteps[ i ].color = Color.clear;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using AC;
 
@@ -9,12 +10,12 @@ public class LevelDataManager : MonoBehaviour
     /// <summary>
     /// Keys must match the names tested below. A level needs an entry in both dictionaries.
     /// </summary>
-    private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> _LEVEL_PLAYERS = 
-        new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>()
-        {   {"WhaleBoneyard",   new System.Collections.Generic.List<string>(){"Lana", "Disguise"}},
-            {"Shipyard",        new System.Collections.Generic.List<string>(){"Lana", "Board"}}     };
+    private static readonly Dictionary<string, List<string>> _LEVEL_PLAYERS = 
+        new Dictionary<string, List<string>>()
+        {   {"WhaleBoneyard",   new List<string>(){"Lana", "Disguise"}},
+            {"Shipyard",        new List<string>(){"Lana", "Board"}}     };
 
-    private readonly System.Collections.Generic.Dictionary<string, string> _LEVEL_INVENTORIES = new System.Collections.Generic.Dictionary<string, string>()
+    private readonly Dictionary<string, string> _LEVEL_INVENTORIES = new Dictionary<string, string>()
     {
         {"WhaleBoneyard",   "PuzzleTest_InventoryManager"},
         {"Shipyard",        "PuzzleTest_InventoryManager"}

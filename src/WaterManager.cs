@@ -142,8 +142,7 @@ public class WaterManager : MonoBehaviour
     #region Private Methods
     private void UpdateWaterLevel()
     {
-        var aux = (float)CollectedWater / _WATER_BOTTLE_CAPACITY;
-        water.fillAmount = aux;
+        water.fillAmount = (float)CollectedWater / _WATER_BOTTLE_CAPACITY;
 
         if (_isConsumingWater && (_currentValue != CollectedWater))
         {
